@@ -218,7 +218,7 @@ namespace NorveTia
             // Exits this screen before adding the display screen, so the high score table replaces
             // the keyboard and does not stack on top of it.
             ScreenManager.ExitScreen();
-            ScreenManager.AddScreen(new DisplayHighScoreScreen("", Vector2.Zero, BackgroundImage));
+            ScreenManager.AddScreen(new ShowHighScoreScreen("", Vector2.Zero, BackgroundImage));
         }
 
         /// <summary>

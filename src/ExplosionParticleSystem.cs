@@ -63,11 +63,11 @@ namespace NorveTia
         /// <summary>
         /// Creates a particle and sets its position and velocity.
         /// </summary>
-        protected void InitializeParticle(Particle p, Vector2 where)
+        protected override void InitializeParticle(Particle p, Vector2 where, float minAngle, float maxAngle, float minScaleFactor, float maxScaleFactor)
         {
             // First, call the base version of InitializeParticle to take care
             // of the basic things.
-            base.InitializeParticle(p, where, 0.0f, MathHelper.TwoPi, 1, 2);
+            base.InitializeParticle(p, where, minAngle, maxAngle, minScaleFactor, maxScaleFactor);
 
             // We initialize the Acceleration after the base InitializeParticle
             // just in case we want to reference the velocity of the particle.

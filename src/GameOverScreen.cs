@@ -62,7 +62,7 @@ namespace NorveTia
             }
             else
             {
-                ScreenManager.AddScreen(new DisplayHighScoreScreen("", Vector2.Zero, HighScoreBack));
+                ScreenManager.AddScreen(new ShowHighScoreScreen("", Vector2.Zero, HighScoreBack));
             }
         }
 

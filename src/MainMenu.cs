@@ -115,7 +115,7 @@ namespace NorveTia
             // This texture is loaded on every visit, unlike the level select background.
             Texture2D backgroundTexture = ScreenManager.Game.Content.Load<Texture2D>(
                 "Textures/EnterHighScoreBackground");
-            ScreenManager.AddScreen(new DisplayHighScoreScreen("", Vector2.Zero, backgroundTexture));
+            ScreenManager.AddScreen(new ShowHighScoreScreen("", Vector2.Zero, backgroundTexture));
         }
 
         void LevelSelect_Accepted(object sender, PlayerIndexEventArgs e)

@@ -36,5 +36,17 @@ namespace NorveTia
         {
             ScreenManager.ExitScreen();
         }
+
+        public override void Draw(SpriteBatch spriteBatch, GameTime gameTime)
+        {
+            base.Draw(spriteBatch, gameTime);
+            spriteBatch.DrawString(font, "High Scores", new Vector2(560, 100), Color.Yellow);
+            // One row per table entry, highest first, name beside its score.
+            for (int i = 0; i < 5; i++)
+            {
+                spriteBatch.DrawString(font, (i + 1) + ". " + Game1.HighScoreNames[i], new Vector2(440, 200 + 60 * i), Color.Yellow);
+                spriteBatch.DrawString(font, Game1.HighScores[i].ToString(), new Vector2(760, 200 + 60 * i), Color.Yellow);
+            }
+        }
     }
 }
