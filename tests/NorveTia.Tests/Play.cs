@@ -46,23 +46,24 @@ namespace NorveTia.Tests
         }
 
         /// <summary>
-        /// Sends one pad line and plays on until the menus take input again.
+        /// Sends one pad line, once a menu on top takes input, and plays on until the menus take
+        /// input again.
         /// </summary>
         public void Pad(string line)
         {
+            while (Menu.timeDelay > 0 && Top is Menu)
+            {
+                Frames(1);
+            }
             GamePad.Send(line);
             Frames(20);
         }
 
         /// <summary>
-        /// Moves the top menu's selection onto the entry and presses A once the menus take input.
+        /// Moves the top menu's selection onto the entry and presses A.
         /// </summary>
         public void Choose(string entry, int pad = 1)
         {
-            while (Menu.timeDelay > 0)
-            {
-                Frames(1);
-            }
             Menu menu = (Menu)Top;
             menu.SelectedIndex = menu.MenuEntries.IndexOf(menu.MenuEntries.First(e => e.Display == entry));
             Pad(pad + " A");
