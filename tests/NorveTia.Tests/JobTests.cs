@@ -268,10 +268,7 @@ namespace NorveTia.Tests
         {
             Play play = new Play();
             play.ToMainMenu();
-            play.StartLevel(25, "Easy");
-            play.Player.score = 1234;
-            play.Gameplay.killCount = play.Sprites.numOfEnemiesInLevel;
-            play.Frames(2);
+            play.WinTheGame(1234);
 
             Assert.IsType<GameOverScreen>(play.Top);
             Assert.Equal(0, Game1.newHighScore);
@@ -285,9 +282,7 @@ namespace NorveTia.Tests
         {
             Play play = new Play();
             play.ToMainMenu();
-            play.StartLevel(25, "Easy");
-            play.Gameplay.killCount = play.Sprites.numOfEnemiesInLevel;
-            play.Frames(2);
+            play.WinTheGame(0);
 
             Assert.Equal(-1, Game1.newHighScore);
             play.Choose("Done");
@@ -299,11 +294,8 @@ namespace NorveTia.Tests
         {
             Play play = new Play();
             play.ToMainMenuSaving();
-            play.StartLevel(25, "Easy");
             Game1.HighScores[0] = 5000;
-            play.Player.score = 1234;
-            play.Gameplay.killCount = play.Sprites.numOfEnemiesInLevel;
-            play.Frames(2);
+            play.WinTheGame(1234);
             play.Choose("Done");
 
             play.Choose("Z");
@@ -366,10 +358,7 @@ namespace NorveTia.Tests
         {
             Play play = new Play();
             play.ToMainMenuSaving();
-            play.StartLevel(25, "Easy");
-            play.Player.score = 10;
-            play.Gameplay.killCount = play.Sprites.numOfEnemiesInLevel;
-            play.Frames(2);
+            play.WinTheGame(10);
             play.Choose("Done");
             Directory.Delete("SavedGames", true);
             play.Frames(1);

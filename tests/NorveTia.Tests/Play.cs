@@ -135,6 +135,17 @@ namespace NorveTia.Tests
         }
 
         /// <summary>
+        /// Starts the last level and clears it with the given score.
+        /// </summary>
+        public void WinTheGame(int score)
+        {
+            StartLevel(25, "Easy");
+            Player.score = score;
+            Gameplay.killCount = Sprites.numOfEnemiesInLevel;
+            Frames(2);
+        }
+
+        /// <summary>
         /// Pulls the right trigger on pad 1 once the gun may fire again.
         /// </summary>
         public void Fire()
