@@ -2072,6 +2072,7 @@ namespace NorveTia
                     for (int i = 3; i >= j; i--)
                     {
                         currentScores[i + 1] = currentScores[i];
+                        Game1.HighScoreNames[i + 1] = Game1.HighScoreNames[i];
                     }
                     currentScores[j] = tempHighScore;
                     break;

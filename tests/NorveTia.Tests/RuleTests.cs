@@ -89,6 +89,7 @@ namespace NorveTia.Tests
             play.ToMainMenu();
             play.StartSinglePlayer("Easy");
             Game1.HighScores = new List<int> { 1000, 800, 500, 300, 100 };
+            Game1.HighScoreNames = new List<string> { "ONE", "TWO", "THREE", "FOUR", "FIVE" };
 
             play.Player.score = 50;
             play.Gameplay.updateHighScores();
@@ -99,6 +100,7 @@ namespace NorveTia.Tests
             play.Gameplay.updateHighScores();
             Assert.Equal(1, Game1.newHighScore);
             Assert.Equal(new[] { 1000, 900, 800, 500, 300 }, Game1.HighScores);
+            Assert.Equal(new[] { "ONE", "TWO", "TWO", "THREE", "FOUR" }, Game1.HighScoreNames);
         }
 
         [Fact]
