@@ -16,6 +16,8 @@ namespace NorveTia
         SoundBank soundBank;
         AudioCategory musicCategory;
         AudioCategory soundEffectCategory;
+        ScreenManager screenManager;
+        SpriteManager spriteManager;
 
         Cue music;
         public Cue tankEngineIdle;
@@ -45,6 +47,8 @@ namespace NorveTia
 
             tankEngineIdle = soundBank.GetCue("tank_idle");
             tankEngineSound = soundBank.GetCue("tank_engine");
+            screenManager = (ScreenManager)Game.Services.GetService(typeof(ScreenManager));
+            spriteManager = (SpriteManager)Game.Services.GetService(typeof(SpriteManager));
         }
 
         /// <summary>
@@ -79,8 +83,6 @@ namespace NorveTia
 
             // The engine loops only run while a game screen has focus: the moving loop while any
             // live tank moves, the idle loop while none does.
-            ScreenManager screenManager = (ScreenManager)Game.Services.GetService(typeof(ScreenManager));
-            SpriteManager spriteManager = (SpriteManager)Game.Services.GetService(typeof(SpriteManager));
             bool inGame = false;
             bool moving = false;
             foreach (Screen screen in screenManager.Screens)

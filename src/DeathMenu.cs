@@ -22,12 +22,11 @@ namespace NorveTia
         public override void LoadContent(ScreenManager screenManager)
         {
             base.LoadContent(screenManager);
-            SpriteManager spriteManager = (SpriteManager)ScreenManager.Game.Services.GetService(typeof(SpriteManager));
 
-            MenuEntry retry = new MenuEntry("Retry Level", new Vector2(640, 300), null, spriteManager);
+            MenuEntry retry = new MenuEntry("Retry Level", new Vector2(640, 300), null, cm);
             retry.Accepted += new EventHandler<PlayerIndexEventArgs>(Retry_Accepted);
 
-            MenuEntry quit = new MenuEntry("Quit", new Vector2(640, 350), null, spriteManager);
+            MenuEntry quit = new MenuEntry("Quit", new Vector2(640, 350), null, cm);
             quit.Accepted += new EventHandler<PlayerIndexEventArgs>(Quit_Accepted);
 
             MenuEntries.Add(retry);

@@ -26,15 +26,14 @@ namespace NorveTia
         public override void LoadContent(ScreenManager screenManager)
         {
             base.LoadContent(screenManager);
-            SpriteManager spriteManager = (SpriteManager)ScreenManager.Game.Services.GetService(typeof(SpriteManager));
 
-            MenuEntry resume = new MenuEntry("Resume", new Vector2(640, 300), null, spriteManager);
+            MenuEntry resume = new MenuEntry("Resume", new Vector2(640, 300), null, cm);
             resume.Accepted += new EventHandler<PlayerIndexEventArgs>(Resume_Accepted);
 
-            MenuEntry options = new MenuEntry("Options", new Vector2(640, 350), null, spriteManager);
+            MenuEntry options = new MenuEntry("Options", new Vector2(640, 350), null, cm);
             options.Accepted += new EventHandler<PlayerIndexEventArgs>(Options_Accepted);
 
-            MenuEntry quit = new MenuEntry("Quit", new Vector2(640, 400), null, spriteManager);
+            MenuEntry quit = new MenuEntry("Quit", new Vector2(640, 400), null, cm);
             quit.Accepted += new EventHandler<PlayerIndexEventArgs>(Quit_Accepted);
 
             MenuEntries.Add(resume);
@@ -43,7 +42,7 @@ namespace NorveTia
 
             if (playerLeft)
             {
-                MenuEntries.Add(new TextEntry("Player " + ((int)pad + 1) + "'s controller was disconnected", new Vector2(640, 220), spriteManager));
+                MenuEntries.Add(new TextEntry("Player " + ((int)pad + 1) + "'s controller was disconnected", new Vector2(640, 220), cm));
             }
         }
 
