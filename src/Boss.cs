@@ -177,9 +177,8 @@ namespace NorveTia
                     P0 = this.SpriteManager.TerrainFeatures[i].Position - thisEnemy.Position;
                     // Projects the terrain centre onto the line of the shot. The shot counts as
                     // blocked if that point is within the terrain's bounding radius of the centre.
-                    // The projection uses the whole line, including beyond the player and behind
-                    // the turret.
-                    terrainPosition = shellPath * (Vector2.Dot(P0, shellPath) / Vector2.Dot(shellPath, shellPath));
+                    // The projection is held to the segment from the turret to the player.
+                    terrainPosition = shellPath * MathHelper.Clamp(Vector2.Dot(P0, shellPath) / Vector2.Dot(shellPath, shellPath), 0, 1);
 
                     terrainPosition += thisEnemy.Position;
 

@@ -81,9 +81,9 @@ namespace NorveTia
 
             Scale = scale;
             Aim = Vector2.UnitY;
-            // The first target is straight down to mid-screen height (720 / 2 = 360) at this
-            // enemy's X.
-            Target = new Vector2(Position.X, 720 * 0.5f);
+            // Target is relative to the enemy: the first one is straight down, half the screen
+            // height (720 / 2 = 360) away.
+            Target = new Vector2(0, 720 * 0.5f);
             TypeSpeedModifier = Modifier;
 
             if (mSpriteTexture != null)

@@ -1630,11 +1630,10 @@ namespace NorveTia
                     {
                         RelativeLocation = cm.Enemies[i].Position - thisEnemy.Position;
 
-                        // The centre of each obstacle is projected onto the aim line. Any active
-                        // enemy or feature whose centre is within its radius of that line blocks
-                        // the shot. This counts obstacles behind the shooter or past the target
-                        // too.
-                        PVector = AimVector * (Vector2.Dot(RelativeLocation, AimVector) / (Vector2.Dot(AimVector, AimVector)));
+                        // The centre of each obstacle is projected onto the aim line, held between
+                        // the shooter and the target. Any active enemy or feature whose centre is
+                        // within its radius of that point blocks the shot.
+                        PVector = AimVector * MathHelper.Clamp(Vector2.Dot(RelativeLocation, AimVector) / (Vector2.Dot(AimVector, AimVector)), 0, 1);
 
                         PVector += thisEnemy.Position;
 
@@ -1655,7 +1654,7 @@ namespace NorveTia
                 {
                     RelativeLocation = cm.TerrainFeatures[i].Position - thisEnemy.Position;
 
-                    PVector = AimVector * (Vector2.Dot(RelativeLocation, AimVector) / (Vector2.Dot(AimVector, AimVector)));
+                    PVector = AimVector * MathHelper.Clamp(Vector2.Dot(RelativeLocation, AimVector) / (Vector2.Dot(AimVector, AimVector)), 0, 1);
 
                     PVector += thisEnemy.Position;
 
@@ -1788,7 +1787,7 @@ namespace NorveTia
                     {
                         RelativeLocation = cm.Enemies[i].Position - thisEnemy.Position;
 
-                        PVector = AimVector * (Vector2.Dot(RelativeLocation, AimVector) / (Vector2.Dot(AimVector, AimVector)));
+                        PVector = AimVector * MathHelper.Clamp(Vector2.Dot(RelativeLocation, AimVector) / (Vector2.Dot(AimVector, AimVector)), 0, 1);
 
                         PVector += thisEnemy.Position;
 
@@ -1809,7 +1808,7 @@ namespace NorveTia
                 {
                     RelativeLocation = cm.TerrainFeatures[i].Position - thisEnemy.Position;
 
-                    PVector = AimVector * (Vector2.Dot(RelativeLocation, AimVector) / (Vector2.Dot(AimVector, AimVector)));
+                    PVector = AimVector * MathHelper.Clamp(Vector2.Dot(RelativeLocation, AimVector) / (Vector2.Dot(AimVector, AimVector)), 0, 1);
 
                     PVector += thisEnemy.Position;
 

@@ -153,10 +153,12 @@ namespace NorveTia
 
                             // The score mixes distance scaled by 640 with direction, so a nearer
                             // entry can beat a better aligned one; entries at the same position as
-                            // the current one divide by zero.
+                            // the current one divide by zero. Entries more than 60 degrees off the
+                            // pushed direction are passed over, so the selection stays when none
+                            // lies that way.
                             float tempScore = distance / 640f + dotProduct;
 
-                            if( tempScore < score)
+                            if (dotProduct < -0.5f && tempScore < score)
                             {
                                 closestIndex = j;
                                 score = tempScore;
@@ -186,7 +188,7 @@ namespace NorveTia
                             float dotProduct = Vector2.Dot(searchDirection, offset);
                             float tempScore = distance / 640f + dotProduct;
 
-                            if (tempScore < score)
+                            if (dotProduct < -0.5f && tempScore < score)
                             {
                                 closestIndex = j;
                                 score = tempScore;

@@ -109,6 +109,7 @@ namespace NorveTia
         provider selector, and sets the callback function*/
         static void GetStorageContainer()
         {
+            SelectionWorked = false;
             // A device that is still connected is kept and no selector is shown.
             if (Game1.StorageDevice != null && Game1.StorageDevice.IsConnected)
                 return;
@@ -116,7 +117,7 @@ namespace NorveTia
             try
             {
                 // The selector runs asynchronously; an exception from opening it is swallowed and
-                // leaves SelectionWorked unchanged.
+                // leaves SelectionWorked false.
                 Guide.BeginShowStorageDeviceSelector(GetStorageCallback, null);
                 SelectionWorked = true;
             }

@@ -143,6 +143,11 @@ namespace Microsoft.Xna.Framework
         {
             return (float)(degrees * Math.PI / 180.0);
         }
+
+        public static float Clamp(float value, float min, float max)
+        {
+            return Math.Max(min, Math.Min(max, value));
+        }
     }
 
     public struct BoundingSphere

@@ -42,12 +42,19 @@ namespace NorveTia.Tests
             play.Pad("1 DPadUp");
             Assert.Equal("Cooperative", menu.MenuEntries[menu.SelectedIndex].Display);
 
-            // Left of the music selector stands its label; the next entry that way is the sound
-            // effect selector below it.
+            // Nothing lies that way: the selection stays.
+            play.Pad("1 DPadRight");
+            Assert.Equal("Cooperative", menu.MenuEntries[menu.SelectedIndex].Display);
+            menu.SelectedIndex = menu.MenuEntries.Count - 1;
+            play.Pad("1 DPadDown");
+            Assert.Equal("Exit", menu.MenuEntries[menu.SelectedIndex].Display);
+
+            // Left of the music selector stands its label; the next entry that way is Back, down
+            // at the left.
             play.Screens.AddScreen(new Options("Options", new Vector2(640, 100), null));
             Menu options = (Menu)play.Top;
             play.Pad("1 DPadLeft");
-            Assert.Same(options.MenuEntries[1], options.MenuEntries[options.SelectedIndex]);
+            Assert.Equal("Back", options.MenuEntries[options.SelectedIndex].Display);
         }
 
         [Fact]
